@@ -1,5 +1,4 @@
 using HandyControl.Controls;
-using HandyControl.Properties.Langs;
 using Microsoft.CodeAnalysis.CSharp.Scripting;
 using Microsoft.CodeAnalysis.Scripting;
 using System;
