@@ -111,7 +111,6 @@ namespace GarteRio.View
             {
                 _MixedMediumList.Add((MediumMember)item.Clone());
             }
-            DataContext = this;
 
             // One instance serves keys -1 and 0, so a cleared selection shows the system page.
             // Every page is built once and keeps its state between switches.
@@ -180,6 +179,7 @@ namespace GarteRio.View
             ChangeDnParamCommand = new CommandBase();
             ChangeDnParamCommand.DoExcute = DoSetDnParam;
             ChangeDnParamCommand.DoCanExcute = o => true;
+            DataContext = this;
         }
 
         private void DoSetDnParam(object o)

@@ -32,8 +32,8 @@ namespace GarteRio.View
         public LogView()
         {
             InitializeComponent();
-            this.DataContext = this;
             LogParamlist = new ObservableCollection<LogParamModel>();
+            this.DataContext = this;
             logViewToggleButton = AllToggleBtn;
         }
 

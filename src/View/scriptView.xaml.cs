@@ -32,8 +32,8 @@ namespace GarteRio.View
         {
             InitializeComponent();
 
-            this.DataContext = this;
             _ScriptParamList = new ObservableCollection<ScriptParamModel>();
+            this.DataContext = this;
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)

@@ -23,7 +23,6 @@ namespace GarteRio.View
         public TableDeviceView()
         {
             InitializeComponent();
-            this.DataContext = this;
             // Devices and Views are the shared static lists in DeviceTabViewModel, so devices
             // added or removed there appear here.
             this.Devices = ViewModel.DeviceTabViewModel.flowMeterModelList;
@@ -32,6 +31,7 @@ namespace GarteRio.View
             (
                 Views.Select(view => view.flowMeterViewModel)
             );
+            this.DataContext = this;
             // ViewModels is rebuilt in full on any change to Views, which keeps its order the same
             // as Views.
             Views.CollectionChanged += (sender, e) =>
