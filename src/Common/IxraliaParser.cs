@@ -248,7 +248,7 @@ namespace GarteRio.Common
                     // both controller flags.
                     if (Is5XPdtPart1Received)
                     {
-                        Array.Copy(data, 0, Pdt5XData, 7, 8);
+                        Array.Copy(data, 0, Pdt5XData, 8, 8);
                         Pdt5x.ParsePDT5X(Pdt5XData, ref simpleModelName, ref longModelName);
                         model.ModelName = simpleModelName;
                         model.ModelNameLong = longModelName;

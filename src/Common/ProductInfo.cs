@@ -79,7 +79,8 @@ namespace GarteRio.Common
                 try
                 {
                     // Example: word 0x12345678 with BitPos 24 and BitLen 8 gives 0x12 = 18.
-                    var value = (pdtTypeCode >> pdt.BitPos) & ((1 << pdt.BitLen) - 1);
+                    // The 1UL mask keeps all 32 bits for the 32-bit 定制号 field.
+                    var value = (pdtTypeCode >> pdt.BitPos) & (int)((1UL << pdt.BitLen) - 1);
                     // Reserved "none" fields never reach ProductDict.
                     if (pdt.DispType != "none")
                     {
