@@ -105,8 +105,8 @@ namespace GarteRio.Model
 
         private void DoDeleteDevices(object o)
         {
-            // The dialog offers only OK, and removal goes ahead only on an OK result.
-            MessageBoxResult result = MessageBox.Show(LanguageManager.Instance["MB_ReadToDelete"],null, MessageBoxButton.OK, MessageBoxImage.None, MessageBoxResult.None);
+            // Removal goes ahead only on an OK result; Cancel keeps the device.
+            MessageBoxResult result = MessageBox.Show(string.Format(LanguageManager.Instance["MB_DeviceDeleteConfirm"], DeviceName),null, MessageBoxButton.OKCancel, MessageBoxImage.None, MessageBoxResult.None);
             if(result == MessageBoxResult.OK)
             {
                 // Removal from the list and the view comes first, then the stored port settings

@@ -89,16 +89,18 @@ namespace GarteRio.View
 
             ConfigAddress = _FlowMeterModel.DeviceAddress;
             // Each Config value holds the dictionary key that matches the model's current value,
-            // and that key is what gets queued.
+            // and that key is what gets queued. The parser stores control mode and valve texts from
+            // the language keys, so those keys are the position of the text among them.
+            int KeyOfText(string text, params string[] keys) => Math.Max(0, Array.IndexOf(Array.ConvertAll(keys, k => LanguageManager.Instance[k]), text));
             ConfigBaudrate = DataTableModel.FindKeyByValue(DataTableModel.BaudrateDic, _FlowMeterModel.Baudrate);
-            ConfigControlMode = DataTableModel.FindKeyByValue(DataTableModel.ControlMode, _FlowMeterModel.ControlMode);
+            ConfigControlMode = KeyOfText(_FlowMeterModel.ControlMode, "ControlModeDigital", "ControlModeAnalog");
             ConfigStandardTemprature = DataTableModel.FindKeyByValue(DataTableModel.StandardTempDic, _FlowMeterModel.StandConditionTemp);
             ConfigTempratureUnit = DataTableModel.FindKeyByValue(DataTableModel.TempUnitDic, _FlowMeterModel.TempUnit);
             ConfigPressureUnit = DataTableModel.FindKeyByValue(DataTableModel.PressureUnitDic, _FlowMeterModel.PressureUnit);
             ConfigSumFlowUnit = DataTableModel.FindKeyByValue(DataTableModel.VolumeUnitDic, _FlowMeterModel.SumFlowUnit);
 
-            ConfigValveControlObject = DataTableModel.FindKeyByValue(DataTableModel.ValveObject, _FlowMeterModel.ValveControlObject);
-            ConfigValveControlStatus = DataTableModel.FindKeyByValue(DataTableModel.ValveStatus, _FlowMeterModel.ValveControlStatus);
+            ConfigValveControlObject = KeyOfText(_FlowMeterModel.ValveControlObject, "ValveObjectStandFlow", "ValveObjectWorkFlow", "ValveObjectPressure");
+            ConfigValveControlStatus = KeyOfText(_FlowMeterModel.ValveControlStatus, "VavleStatusOpen", "VavleStatusControl", "VavleStatusClose", "VavleStatusHold");
 
             ConfigDnAddr = _FlowMeterModel.DnAddress;
             ConfigDnBaudrate = DataTableModel.FindKeyByValue(DataTableModel.DNBaudrateDic, _FlowMeterModel.DNBaudrate);
@@ -218,7 +220,7 @@ namespace GarteRio.View
         private void DoFactoryReset(object o)
         {
             string str = LanguageManager.Instance["MB_RestoreConfirm"];
-            var r = MessageBox.Show(str);
+            var r = MessageBox.Show(str, null, MessageBoxButton.OKCancel, MessageBoxImage.None, MessageBoxResult.None);
             // The reset is queued only when the dialog returns OK.
             if (r == MessageBoxResult.OK)
             {

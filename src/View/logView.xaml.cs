@@ -122,7 +122,7 @@ namespace GarteRio.View
             }
             if(!allRecording)
             {
-                logViewToggleButton.IsChecked = false;
+                logViewToggleButton.Dispatcher.Invoke(() => logViewToggleButton.IsChecked = false);
             }     
         }
     }
