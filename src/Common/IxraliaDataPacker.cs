@@ -126,7 +126,7 @@ namespace GarteRio.Common {
         public byte[] BuildWriteSingleMessage(byte devAddr, string functionName, ushort value) {
             FunctionInfo functionInfo = FunctionTableIxralia.GetFunctionInfo(functionName);
 
-            if (functionInfo.RegCount != 2)
+            if (functionInfo.RegCount != 1)
                 throw new ArgumentException("Invalid register length. Only single register write is supported.");
 
             byte[] message = new byte[8];

@@ -117,11 +117,12 @@ namespace GarteRio.Common
                             int value = (int)(((codes[cnt] >> _pdt.bit_pos) & ((1UL << _pdt.bit_len) - 1)));
                             sub_v = _pdt.desc + ":";
                             // Any field with a list shows its list entry, "ant" fields included;
-                            // disp_type only matters for list-less fields. An index past the list
-                            // throws, and that field's line is left out.
+                            // disp_type only matters for list-less fields. An "ant" value past the
+                            // list shows as the number, so the short code below still gets its "A";
+                            // past any other list the index throws, and that field's line is left out.
                             if (_pdt.trans_list.Count != 0)
                             {
-                                sub_v += _pdt.trans_list[value];
+                                sub_v += _pdt.disp_type == "ant" && value >= _pdt.trans_list.Count ? $"{value:D1}" : _pdt.trans_list[value];
                                 
                             }
                             else

@@ -103,6 +103,11 @@ namespace GarteRio.Common
             new PdtType("单位", 0, 8, null, "trans", new List<string> { "SuLM", "SCCM", "SLPM", "SCMH", "SCFH", "SuLS", "SCCS", "SLPS", "SCMS", "SCFS", "SuLH", "SCCH", "SLPH", "SCMM", "SCFM", "GPS", "GPM", "GPH", "KGPS", "KGPM", "KGPH"})
         };
 
+        /// <summary>
+        /// The flow units of PdtType2[2], which ProductSubParse puts back after a pressure series.
+        /// </summary>
+        public static readonly List<string> FlowUnits = PdtType2[2].TransList;
+
         public static List<PdtType> PdtType3 = new List<PdtType>
         {  
             new PdtType("通信方式", 24, 8, null, "ant", new List<string> { "普通(仅485)", "模拟0-5V", "模拟4-20mA", "Profibus-DP", "EtherCAT", "PROFINET", "模拟0-10V","定制型" }),

@@ -87,12 +87,16 @@ namespace GarteRio.Common
                         pdt.Value = value;  // 更新 PdtType 中的值
                         ProductDict[pdt.Desc] = pdt.DisplayStr; // 更新字典
                         // Series sits in word 1, which is parsed before word 2, so the unit field
-                        // of the same decode already uses pressure units. The swap persists in the
-                        // static table for all later decodes.
+                        // of the same decode already uses pressure units. Any other series puts the
+                        // flow units back in the static table.
                         if (ProductDict.ContainsKey("系列") && 
                             (ProductDict["系列"] == "EPC" || ProductDict["系列"] == "MPC" || ProductDict["系列"] == "SPC"))
                         {
                             DeviceInfoDict1X.PdtType2[2].TransList = new List<string>() { "kPa", "MPa", "Pa", "bar", "mbar", "torr", "atm", "psi"};
+                        }
+                        else
+                        {
+                            DeviceInfoDict1X.PdtType2[2].TransList = DeviceInfoDict1X.FlowUnits;
                         }
                     }
                 }

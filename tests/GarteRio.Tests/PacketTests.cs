@@ -38,6 +38,15 @@ namespace GarteRio.Tests
         }
 
         [Fact]
+        public void SingleRegisterWriteFrameCarriesTheValueAndRefusesTwoRegisterEntries()
+        {
+            var packer = new IxraliaDataPacker();
+
+            Assert.Equal("01 06 00 2A 00 01 69 C2", Hex(packer.BuildWriteSingleMessage(1, "ValveControl", 1)));
+            Assert.Throws<ArgumentException>(() => packer.BuildWriteSingleMessage(1, "SetFlow", 1));
+        }
+
+        [Fact]
         public void ToolPacketBuildersMatchTheDeviceFrames()
         {
             Assert.Equal("0A 03 00 2C 00 01 44 B8", IxraliaDataPacker.GenerateReadRegPacket(0x0A, 3, 0x2C, 1));
