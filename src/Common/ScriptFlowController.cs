@@ -25,9 +25,11 @@ namespace GarteRio.Common {
         }
 
         public async Task StartFlowControl(string userScript,int step) {
-            // Each run gets a fresh token. StopFlowControl cancels and clears it, so a later start
-            // begins a new loop.
+            // A start first stops any earlier run, then gets a fresh token that its loop keeps, so
+            // StopFlowControl clearing the field never leaves a loop reading null.
+            StopFlowControl();
             cts = new CancellationTokenSource();
+            CancellationToken token = cts.Token;
 
             try {
                 var scriptState = await CSharpScript.RunAsync(userScript, ScriptOptions.Default);
@@ -37,7 +39,7 @@ namespace GarteRio.Common {
                     var getSettingValueMethod = scriptClassInstance.GetType().GetMethod("GetSettingValue");
                     if (getSettingValueMethod != null) {
                         ulong time = 0;
-                        while (!cts.Token.IsCancellationRequested) {
+                        while (!token.IsCancellationRequested) {
                             // time is the elapsed seconds handed to the script: with step 5 the
                             // calls see 0, 5, 10 and so on. The result is unboxed as float, so any
                             // other return type throws and ends up in the general catch.
@@ -48,7 +50,7 @@ namespace GarteRio.Common {
                             // The delay observes the token, so stopping interrupts the wait
                             // instead of finishing the step. Cancellation surfaces here as
                             // OperationCanceledException.
-                            await Task.Delay(step * 1000, cts.Token);
+                            await Task.Delay(step * 1000, token);
                         }
                     } else {
                         Console.WriteLine("Method GetSettingValue not found in script.");

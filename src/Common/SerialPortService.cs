@@ -80,10 +80,10 @@ namespace GarteRio.Common {
         }
 
         public void CloseSerialPort() {
+            // Clearing _Running lets the thread leave its loop after the current request, even when
+            // the error path has already closed the port; Join then waits for it to exit.
+            _Running = false;
             if (SerialPortObj.IsOpen) {
-                // Clearing _Running lets the thread leave its loop after the current request; Join
-                // then waits for it to exit.
-                _Running = false;
                 SerialPortObj.Close();
                 SerialPortObj.Dispose();
             }
@@ -171,7 +171,8 @@ namespace GarteRio.Common {
                         }
                     } catch (Exception ex) {
                         // Any error while discarding or writing is treated as a lost device: the
-                        // port is closed and the application shuts down.
+                        // thread leaves its loop, the port is closed and the application shuts down.
+                        _Running = false;
                         Log.Error("发送线程错误: " + ex.Message);
                         HandyControl.Controls.MessageBox.Show("检测到串口设备异常，即将关闭应用！");
                         if (SerialPortObj.IsOpen)
@@ -204,7 +205,7 @@ namespace GarteRio.Common {
                 task.SendFunction == ProtocolName &&
                 task.rw == rw &&
                 task.DevAddr == devAddr &&
-                (sendBytes == null || task.SendPacket.SequenceEqual(sendBytes)) // 如果sendBytes不为null，则也检查这个条件
+                (sendBytes == null || task.SendPacket.SequenceEqual(dataPacker.BuildWriteMessage(devAddr, ProtocolName, sendBytes))) // 如果sendBytes不为null，则也检查这个条件
             );
 
             if (IsExists) {
