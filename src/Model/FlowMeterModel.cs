@@ -713,6 +713,7 @@ namespace GarteRio.Model
 
                 writer?.Flush();
                 writer?.Close();
+                writer = null;
 
                 IsRecording = false;
                 LogView.IsUnchecked();

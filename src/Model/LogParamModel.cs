@@ -182,15 +182,15 @@ namespace GarteRio.Model
                     if (checkedState)
                     {
                         Console.WriteLine("ToggleButton is checked, will record log");
-                        var interval = calculateInterval();
-                        // System.Timers.Timer rejects an interval of zero, so an all-zero entry
-                        // falls back to one second.
-                        if (interval.TotalMilliseconds == 0) { interval = new TimeSpan(0, 0, 1); }
                         try
                         {
-                            // If StartRecording fails, for example on a file held open elsewhere,
-                            // the entry is unticked and the user is told. Without a selected
-                            // device, nothing happens.
+                            var interval = calculateInterval();
+                            // System.Timers.Timer rejects an interval of zero, so an all-zero entry
+                            // falls back to one second.
+                            if (interval.TotalMilliseconds == 0) { interval = new TimeSpan(0, 0, 1); }
+                            // If the interval does not convert or StartRecording fails, for example
+                            // on a file held open elsewhere, the entry is unticked and the user is
+                            // told. Without a selected device, nothing happens.
                             SelectedDevice?.StartRecording(interval, FileSavePath);
                         }
                         catch

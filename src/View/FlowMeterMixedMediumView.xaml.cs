@@ -152,8 +152,8 @@ namespace GarteRio.View
             }
 
             float count = mediumList.Sum(c => c.Percentage);
-            // Exact float comparison with no tolerance; the sum must be exactly 100.
-            if (count != 100)
+            // The shares are sent in hundredths, so a float sum within half a hundredth of 100 passes.
+            if (Math.Abs(count - 100) > 0.005f)
             {
                 result = LanguageManager.Instance["MB_CheckPercentage"];
                 MessageBox.Show($"{result} {count}%！");

@@ -56,8 +56,8 @@ namespace GarteRio.ViewModel
         }
         /// <summary>
         /// Registers the view before the tab and the model last, so an exception part way through
-        /// leaves the lists out of step. Errors only reach the console. The header reads
-        /// COM-baud-address.
+        /// leaves the lists out of step. Errors go to the console and on to the caller, which tells
+        /// the user. The header reads COM-baud-address.
         /// </summary>
         public void AddTab(SerialPortParamModel parameter)
         {
@@ -82,6 +82,7 @@ namespace GarteRio.ViewModel
             catch (Exception ex)
             {
                 System.Console.WriteLine("Err: " + ex.Message);
+                throw;
             }
         }
 
@@ -118,6 +119,7 @@ namespace GarteRio.ViewModel
             catch (Exception ex)
             {
                 System.Console.WriteLine("Err: " + ex.Message);
+                throw;
             }
         }
 
