@@ -22,7 +22,7 @@ namespace GarteRio.Common
             {
                 return result;
             }
-            return 0; // 默认值
+            return (byte)0; // 默认值
         }
     }
 

@@ -148,7 +148,7 @@ namespace GarteRio.Model
                 new Medium { Index = 73, EnglishName = "C3H10Si", ChineseName = "三甲基硅烷", AlternativeEnglishName = "Trimethylsilane" },
                 new Medium { Index = 74, EnglishName = "O3", ChineseName = "臭氧", AlternativeEnglishName = "ozone" },
                 new Medium { Index = 75, EnglishName = "SiCl4", ChineseName = "四氯化硅", AlternativeEnglishName = "Tetrachlorosilane" },
-                new Medium { Index = 76, EnglishName = "C2F4", ChineseName = "四氟乙烯", AlternativeEnglishName = "Tetrachlorosilane" },
+                new Medium { Index = 76, EnglishName = "C2F4", ChineseName = "四氟乙烯", AlternativeEnglishName = "Tetrafluoroethylene" },
             };
 
             // Initialize FilteredMediums excluding the "Mixed" medium

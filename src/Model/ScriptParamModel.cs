@@ -146,6 +146,7 @@ namespace GarteRio.Model
                 catch (Exception ex)
                 {
                     // 处理错误
+                    IsSelected = false;
                     MessageBox.Show("Error reading script file: " + ex.Message);
                 }
             }

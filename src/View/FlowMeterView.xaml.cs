@@ -118,22 +118,26 @@ namespace GarteRio.View
                 WpfPlot1.Plot.Axes.SetLimitsX(xMin, xMax);
                 flag = false;
             }
-            if (NextPointIndex < maxPoints)
+            // Plot.Sync is the lock that rendering takes, so no render sees the buffer half updated.
+            lock (WpfPlot1.Plot.Sync)
             {
-                doubleArr[NextPointIndex] = flowMeterModel.StandardFlow;
-                // Rendering stops at the last written index, so the unfilled zeros at the end of
-                // the buffer are not drawn.
-                signal.MaxRenderIndex = NextPointIndex;
-                NextPointIndex++;
-            }
-            else
-            {
-                // Once the buffer is full, it shifts left by one. The oldest sample drops off and
-                // the newest is written at the end.
-                Array.Copy(doubleArr, 1, doubleArr, 0, doubleArr.Length - 1);
-                doubleArr[doubleArr.Length - 1] = flowMeterModel.StandardFlow;
-                signal.Data.XOffset += 2;
-                NextPointIndex++;
+                if (NextPointIndex < maxPoints)
+                {
+                    doubleArr[NextPointIndex] = flowMeterModel.StandardFlow;
+                    // Rendering stops at the last written index, so the unfilled zeros at the end of
+                    // the buffer are not drawn.
+                    signal.MaxRenderIndex = NextPointIndex;
+                    NextPointIndex++;
+                }
+                else
+                {
+                    // Once the buffer is full, it shifts left by one. The oldest sample drops off and
+                    // the newest is written at the end.
+                    Array.Copy(doubleArr, 1, doubleArr, 0, doubleArr.Length - 1);
+                    doubleArr[doubleArr.Length - 1] = flowMeterModel.StandardFlow;
+                    signal.Data.XOffset += baseTime;
+                    NextPointIndex++;
+                }
             }
             // Invoke blocks this timer thread until the UI thread has redrawn the plot.
             this.Dispatcher.Invoke(() =>

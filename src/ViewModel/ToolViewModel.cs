@@ -92,7 +92,9 @@ namespace GarteRio.ViewModel
         {
             try
             {
-                byte addr = Convert.ToByte(SetDevAddr, 16);
+                // An address never entered is null, which Convert would read as 0; as empty text
+                // it throws into the check-address message below.
+                byte addr = Convert.ToByte(SetDevAddr ?? string.Empty, 16);
 
                 // This is an exact string match, so "3" or "0x03" falls through to the silent
                 // return. Function code 03 and 04 build the same register list and differ only in
@@ -231,15 +233,17 @@ namespace GarteRio.ViewModel
 
         /// <summary>
         /// Unlike the write builder there is no empty check; every bad input is left to the catch.
+        /// A field never filled in is null, which Convert would read as 0, so it is read as empty
+        /// text, which throws.
         /// </summary>
         private void DoGenerateReadRegister(Object o)
         {
             try
             {
-                byte addr = Convert.ToByte(ReadRegSettingAddr, 16);
-                byte funcCode = Convert.ToByte(ReadRegSettingFuncCode, 16);
-                UInt16 regAddr = Convert.ToUInt16(ReadRegSettingRegAddr, 16);
-                UInt16 length = Convert.ToUInt16(ReadRegSettingRegLen, 16);
+                byte addr = Convert.ToByte(ReadRegSettingAddr ?? string.Empty, 16);
+                byte funcCode = Convert.ToByte(ReadRegSettingFuncCode ?? string.Empty, 16);
+                UInt16 regAddr = Convert.ToUInt16(ReadRegSettingRegAddr ?? string.Empty, 16);
+                UInt16 length = Convert.ToUInt16(ReadRegSettingRegLen ?? string.Empty, 16);
 
                 ReadRegResult = IxraliaDataPacker.GenerateReadRegPacket(addr, funcCode, regAddr, length);
             }
