@@ -194,8 +194,8 @@ namespace GarteRio.Common
                     Console.WriteLine("收到 TempUnit 应答报文，为 " + model.TempUnit);
                     break;
                 case "ProductType":
-                    var internalClass = new ProductInfo();
-                    (string simpleModel, string longModel) info = internalClass.GetProductInfoFromModbus(data);
+                    var productInfo = new ProductInfo();
+                    (string simpleModel, string longModel) info = productInfo.GetProductInfoFromModbus(data);
                     model.ModelName = info.simpleModel;
                     model.ModelNameLong = info.longModel;
                     judgeControler(model.ModelName);
@@ -259,12 +259,12 @@ namespace GarteRio.Common
                     break;
                 case "CustomizedFuncLow":
                     var CustomizedFuncLow = byteToUINT16(data, true);
-                    // Bit 0 flags work flow, bit 1 average flow and bit 2 pressure flow, and each
+                    // Bit 0 flags work flow, bit 1 standard flow and bit 2 pressure flow, and each
                     // property gets 0 or 1. Example: 0x0005 sets work flow and pressure flow.
                     model.CustomizedWorkFlow = CustomizedFuncLow & 0x01;
-                    model.CustomizedAveFlow = (CustomizedFuncLow >> 1) & 0x01;
+                    model.CustomizedStandardFlow = (CustomizedFuncLow >> 1) & 0x01;
                     model.CustomizedPressureFlow = (CustomizedFuncLow >> 2) & 0x01;
-                    Console.WriteLine($"收到 CustomizedFuncLow 应答报文，为第 0 位: {model.CustomizedWorkFlow}, 第 1 位: {model.CustomizedAveFlow}, 第 2 位: {model.CustomizedPressureFlow}.");
+                    Console.WriteLine($"收到 CustomizedFuncLow 应答报文，为第 0 位: {model.CustomizedWorkFlow}, 第 1 位: {model.CustomizedStandardFlow}, 第 2 位: {model.CustomizedPressureFlow}.");
                     break;
                 case "GetFlowRange":
                     var FlowRange = byteToFloat(data, true);
@@ -453,14 +453,14 @@ namespace GarteRio.Common
             }
 
             byte series = buffer[1];
-            byte flowRange = buffer[3];
-            byte specialType = buffer[5];
+            byte specialType = buffer[3];
+            byte precision = buffer[5];
 
             string modelName;
-            // Combining the series, special type, and flow range to get the model name
+            // Combining the series, special type, and precision to get the model name
             modelName = OldProductTypeDefinition.SeriesDic[series]
-                + "-" + OldProductTypeDefinition.SpecialTypeDic[flowRange]
-                + "-" + OldProductTypeDefinition.PrecisionDic[specialType];
+                + "-" + OldProductTypeDefinition.SpecialTypeDic[specialType]
+                + "-" + OldProductTypeDefinition.PrecisionDic[precision];
             // Unlike the new product type, a C anywhere in this name shows the controller view.
             if (modelName.Contains("C"))
             {

@@ -100,7 +100,7 @@ namespace GarteRio.Common
             List<string> sub_v_disp = new List<string>();
        
         
-            string temp_s1 = "";
+            string temp_detail = "";
          
 
             foreach (var lst in PdtDict.pdt_type)
@@ -221,11 +221,11 @@ namespace GarteRio.Common
             }
             foreach (var item in sub_v_disp)
             {
-                temp_s1 += item;
+                temp_detail += item;
             }
 
             simple = temp_simple;
-            detail = temp_s1;
+            detail = temp_detail;
         }
     }
 }

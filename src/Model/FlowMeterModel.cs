@@ -28,7 +28,7 @@ namespace GarteRio.Model
         private string _DeviceName = "DefaultName";
         private Visibility _Visibility;
         private int _CustomizedWorkFlow;//工况流量自定义单位 - 0 默认为自定义
-        private int _CustomizedAveFlow;//标况流量自定义单位 - 0 默认为自定义
+        private int _CustomizedStandardFlow;//标况流量自定义单位 - 0 默认为自定义
         private int _CustomizedPressureFlow;//工况压力流量自定义单位 - 0 默认为自定义
         private float _WorkingFlow;//工况流量
         private float _StandardFlow;//标况流量
@@ -145,13 +145,13 @@ namespace GarteRio.Model
             }
         }
 
-        public int CustomizedAveFlow
+        public int CustomizedStandardFlow
         {
-            get { return _CustomizedAveFlow; }
+            get { return _CustomizedStandardFlow; }
             set
             {
-                _CustomizedAveFlow = value;
-                DoNotify("CustomizedAveFlow");
+                _CustomizedStandardFlow = value;
+                DoNotify("CustomizedStandardFlow");
             }
         }
 
@@ -591,10 +591,10 @@ namespace GarteRio.Model
                 byte ucA2 = (byte)(soft2 & 0xFF);
 
                 // 格式化显示字符串 - 使用用户看到的新布局
-                string thirdPart = string.Format("{0:X2}.{1:X2}.{2:X2}", ucB, ucB1, ucB2);
-                string fourthPart = string.Format("{0:X2}.{1:X2}.{2:X2}", ucA, ucA1, ucA2);
+                string cPart = string.Format("{0:X2}.{1:X2}.{2:X2}", ucB, ucB1, ucB2);
+                string bPart = string.Format("{0:X2}.{1:X2}.{2:X2}", ucA, ucA1, ucA2);
                 // There are two spaces between the C@ and B@ parts.
-                FormattedSoftwareVersion = $"C@{thirdPart}  B@{fourthPart}";
+                FormattedSoftwareVersion = $"C@{cPart}  B@{bPart}";
             }
             catch (Exception)
             {
