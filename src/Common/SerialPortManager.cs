@@ -88,18 +88,18 @@ namespace GarteRio.Common {
             }
         }
 
-        public void DeleteAllDevice() {
+        public void CloseAllSerialPorts() {
             // Closes every port but leaves the entries in both collections.
             foreach (var kv in myServices) {
                 kv.Value.CloseSerialPort();
             }
         }
-        public void SendData(string ComNo, byte devAddr, string ProtoName, OperationType rw, FlowMeterViewModel flowMeterViewModel, byte[] buffer = null) {
+        public void SendData(string ComNo, byte devAddr, string functionName, OperationType rw, FlowMeterViewModel flowMeterViewModel, byte[] buffer = null) {
 
 
             // An unknown port throws instead of queueing.
             if (myServices.TryGetValue(ComNo, out SerialPortService service)) {
-                service.EnqueueSendData(devAddr, ProtoName, rw, flowMeterViewModel, buffer);
+                service.EnqueueSendData(devAddr, functionName, rw, flowMeterViewModel, buffer);
             } else {
                 throw new ArgumentException("No Serial Service!");
             }

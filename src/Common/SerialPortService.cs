@@ -197,23 +197,23 @@ namespace GarteRio.Common {
         /// that is still waiting in the queue is not added again; requests already taken by the
         /// thread do not count.
         /// </summary>
-        public void EnqueueSendData(byte devAddr, string ProtocolName, OperationType rw, FlowMeterViewModel vm, byte[] sendBytes = null) {
+        public void EnqueueSendData(byte devAddr, string functionName, OperationType rw, FlowMeterViewModel vm, byte[] sendBytes = null) {
 
 
             // 检查队列中是否已有任务
             bool IsExists = _SendTaskInfoQueue.Any(task =>
-                task.SendFunction == ProtocolName &&
+                task.SendFunction == functionName &&
                 task.rw == rw &&
                 task.DevAddr == devAddr &&
-                (sendBytes == null || task.SendPacket.SequenceEqual(dataPacker.BuildWriteMessage(devAddr, ProtocolName, sendBytes))) // 如果sendBytes不为null，则也检查这个条件
+                (sendBytes == null || task.SendPacket.SequenceEqual(dataPacker.BuildWriteMessage(devAddr, functionName, sendBytes))) // 如果sendBytes不为null，则也检查这个条件
             );
 
             if (IsExists) {
-                Console.WriteLine("队列中已有，暂不添加 " + ProtocolName);
+                Console.WriteLine("队列中已有，暂不添加 " + functionName);
                 return;
             }
             // Unknown function names are dropped silently, so the packer never sees them.
-            FunctionInfo functionInfo = FunctionTableIxralia.GetFunctionInfo(ProtocolName);
+            FunctionInfo functionInfo = FunctionTableIxralia.GetFunctionInfo(functionName);
             if (functionInfo == null) {
                 return;
             }
@@ -225,19 +225,19 @@ namespace GarteRio.Common {
 
             if (rw == OperationType.Read) {
 
-                byte[] sendPacket = dataPacker?.BuildReadMessage(devAddr, ProtocolName);
-                TaskInfo taskInfo = new TaskInfo(vm, devAddr, ProtocolName, sendPacket, functionInfo.ExpectedAckBytesRead, OperationType.Read);
+                byte[] sendPacket = dataPacker?.BuildReadMessage(devAddr, functionName);
+                TaskInfo taskInfo = new TaskInfo(vm, devAddr, functionName, sendPacket, functionInfo.ExpectedAckBytesRead, OperationType.Read);
                 _SendTaskInfoQueue.Enqueue(taskInfo);
-                Console.WriteLine($"新入队读寄存器操作 {ProtocolName}, 预期接收的字节数为 {functionInfo.ExpectedAckBytesRead}");
+                Console.WriteLine($"新入队读寄存器操作 {functionName}, 预期接收的字节数为 {functionInfo.ExpectedAckBytesRead}");
 
 
             } else if (rw == OperationType.Write) {
                 // sendBytes must hold two bytes per register of the function; otherwise
                 // BuildWriteMessage throws and nothing is queued.
-                byte[] sendPacket = dataPacker.BuildWriteMessage(devAddr, ProtocolName, sendBytes);
-                TaskInfo taskInfo = new TaskInfo(vm, devAddr, ProtocolName, sendPacket, functionInfo.ExpectedAckBytesWrite, OperationType.Write);
+                byte[] sendPacket = dataPacker.BuildWriteMessage(devAddr, functionName, sendBytes);
+                TaskInfo taskInfo = new TaskInfo(vm, devAddr, functionName, sendPacket, functionInfo.ExpectedAckBytesWrite, OperationType.Write);
                 _SendTaskInfoQueue.Enqueue(taskInfo);
-                Console.WriteLine($"新入队写寄存器操作 {ProtocolName}, 预期接收的字节数为 {functionInfo.ExpectedAckBytesWrite}");
+                Console.WriteLine($"新入队写寄存器操作 {functionName}, 预期接收的字节数为 {functionInfo.ExpectedAckBytesWrite}");
 
             }
         }

@@ -63,7 +63,7 @@ namespace GarteRio.View
             try
             {
                 //关闭程序之前，关闭所有已经打开的串口
-                SerialPortManager.Instance.DeleteAllDevice();
+                SerialPortManager.Instance.CloseAllSerialPorts();
             }
             catch (Exception ex)
             {

@@ -313,16 +313,16 @@ namespace GarteRio.ViewModel
         /// <summary>
         /// 测试中使用的方法，主要用来获取数据
         /// </summary>
-        /// <param name="protocol"></param>
+        /// <param name="functionName"></param>
         /// <param name="op"></param>
-        private void wrapSendData(string protocol, OperationType op)
+        private void wrapSendData(string functionName, OperationType op)
         {
             // Like EnqueueSendReadData, but the caller chooses the operation; no payload is sent.
             string com;
             byte address;
             com = this.SerialModel.ComNum;
             address = Convert.ToByte(this.SerialModel.Address);
-            SerialPortManager.Instance.SendData(com, address, protocol, op, this,null);
+            SerialPortManager.Instance.SendData(com, address, functionName, op, this,null);
 
         }
 
@@ -331,7 +331,7 @@ namespace GarteRio.ViewModel
         /// 封装一个函数，用来数据发送给各种各样的数据
         /// 可以传入发送不同的，另一个参数用来解析不同的。
         /// </summary>
-        private void EnqueueSendReadData(string protocol)
+        private void EnqueueSendReadData(string functionName)
         {
            
 
@@ -339,7 +339,7 @@ namespace GarteRio.ViewModel
             // to this meter is built the same way.
             string com = this.SerialModel.ComNum;
             byte address = Convert.ToByte(this.SerialModel.Address);
-            SerialPortManager.Instance.SendData(com, address, protocol, Model.OperationType.Read, this,null);
+            SerialPortManager.Instance.SendData(com, address, functionName, Model.OperationType.Read, this,null);
             
 
         }
