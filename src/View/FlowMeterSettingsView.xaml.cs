@@ -132,7 +132,7 @@ namespace GarteRio.View
 
             // Every command can always execute; all checks happen inside the handlers.
             AutoCalibrateCommand = new CommandBase();
-            AutoCalibrateCommand.DoExcute = DoAutoCelibrate;
+            AutoCalibrateCommand.DoExcute = DoAutoCalibrate;
             AutoCalibrateCommand.DoCanExcute = o => true;
 
             ChangeDeviceAddrCommand = new CommandBase();
@@ -291,7 +291,7 @@ namespace GarteRio.View
             VM.EnqueueStandTempSetParam(ConfigStandardTemprature);
         }
 
-        private void DoAutoCelibrate(object o)
+        private void DoAutoCalibrate(object o)
         {
             var t = new AutoCalibrationDialogView();
             // Cancelling or closing the dialog queues nothing.

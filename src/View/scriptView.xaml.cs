@@ -17,7 +17,7 @@ namespace GarteRio.View
     public partial class ScriptView : UserControl
     {
         /// <summary>
-        /// This is static so removeFroScriptParamList works without a view instance. Each new
+        /// This is static so removeFromScriptParamList works without a view instance. Each new
         /// ScriptView resets it to empty.
         /// </summary>
         private static ObservableCollection<ScriptParamModel> _ScriptParamList;
@@ -58,7 +58,7 @@ namespace GarteRio.View
         
 
         //这个函数是用来实现，当用户将一个流量计删除的时候要干的事情
-        public static void removeFroScriptParamList(FlowMeterModel model)
+        public static void removeFromScriptParamList(FlowMeterModel model)
         {
             // Collected first because entries are removed from the same collection in the loop.
             // Flow control is stopped before each entry leaves the list.

@@ -26,7 +26,7 @@ namespace GarteRio.View
             // Devices and Views are the shared static lists in DeviceTabViewModel, so devices
             // added or removed there appear here.
             this.Devices = ViewModel.DeviceTabViewModel.flowMeterModelList;
-            this.Views = ViewModel.DeviceTabViewModel.flowMeteViewList;
+            this.Views = ViewModel.DeviceTabViewModel.flowMeterViewList;
             ViewModels = new ObservableCollection<ViewModel.FlowMeterViewModel>
             (
                 Views.Select(view => view.flowMeterViewModel)

@@ -20,7 +20,7 @@ namespace GarteRio.ViewModel
 
         public static ObservableCollection<FlowMeterModel> flowMeterModelList { get; set; } = new ObservableCollection<FlowMeterModel>();
 
-        public static ObservableCollection<FlowMeterView> flowMeteViewList { get; set; } = new ObservableCollection<FlowMeterView>();
+        public static ObservableCollection<FlowMeterView> flowMeterViewList { get; set; } = new ObservableCollection<FlowMeterView>();
 
 
 
@@ -43,7 +43,7 @@ namespace GarteRio.ViewModel
         /// </summary>
         public static void DeleteView(FlowMeterModel m)
         { 
-            var view = flowMeteViewList.FirstOrDefault(v => v.flowMeterModel == m);
+            var view = flowMeterViewList.FirstOrDefault(v => v.flowMeterModel == m);
             if(view!=null)
             {
                 var item = TabItems.FirstOrDefault(t => t.Content == view);
@@ -51,7 +51,7 @@ namespace GarteRio.ViewModel
                 {
                     TabItems.Remove(item);
                 }
-                flowMeteViewList.Remove(view);
+                flowMeterViewList.Remove(view);
             }
         }
         /// <summary>
@@ -65,10 +65,10 @@ namespace GarteRio.ViewModel
             {
                 var item = new HandyControl.Controls.TabItem();
 
-                var deviePage = new FlowMeterView(parameter);
-                flowMeteViewList.Add(deviePage);
+                var devicePage = new FlowMeterView(parameter);
+                flowMeterViewList.Add(devicePage);
 
-                item.Content = deviePage;
+                item.Content = devicePage;
 
                 item.Header = $"{parameter.ComNum}-{parameter.Baudrate}-{parameter.Address}";
                 item.ShowCloseButton = true;
@@ -76,7 +76,7 @@ namespace GarteRio.ViewModel
 
                 TabItems.Add(item);
 
-                flowMeterModelList.Add(deviePage.flowMeterModel);
+                flowMeterModelList.Add(devicePage.flowMeterModel);
             }
 
             catch (Exception ex)
@@ -88,7 +88,7 @@ namespace GarteRio.ViewModel
 
 
         /// <summary>
-        /// Views made here are not added to flowMeteViewList or flowMeterModelList, so ShowTab and
+        /// Views made here are not added to flowMeterViewList or flowMeterModelList, so ShowTab and
         /// DeleteView never find them.
         /// </summary>
         public void AddTab(string newDeviceAddr, string newDeviceName,string newDeviceBaud, string newDeviceCom, string newProtoType)
@@ -142,7 +142,7 @@ namespace GarteRio.ViewModel
         /// </summary>
         public void ShowTab(FlowMeterModel model)
         {
-            var existingView = flowMeteViewList.FirstOrDefault(view => view.flowMeterModel == model);
+            var existingView = flowMeterViewList.FirstOrDefault(view => view.flowMeterModel == model);
 
             if (existingView != null)
             {

@@ -77,7 +77,7 @@ namespace GarteRio.ViewModel
         public CommandBase DeviceSettingCommand { get; set; }
         public CommandBase StartSumFlowCommand { get; set; }
         public CommandBase ResumeSumFlowCommand { get; set; }
-        public CommandBase StoptSumFlowCommand { get; set; }
+        public CommandBase StopSumFlowCommand { get; set; }
 
         public CommandBase SetMediumCommand { get; set; }
 
@@ -151,9 +151,9 @@ namespace GarteRio.ViewModel
             this.ResumeSumFlowCommand.DoCanExcute = (o) => true;
 
 
-            this.StoptSumFlowCommand = new CommandBase();
-            this.StoptSumFlowCommand.DoExcute = new Action<object>(this.DoStoptSumFlow);
-            this.StoptSumFlowCommand.DoCanExcute = (o) => true;
+            this.StopSumFlowCommand = new CommandBase();
+            this.StopSumFlowCommand.DoExcute = new Action<object>(this.DoStopSumFlow);
+            this.StopSumFlowCommand.DoCanExcute = (o) => true;
 
             this.SetMediumCommand = new CommandBase();
             this.SetMediumCommand.DoExcute = DoSetMedium;
@@ -458,7 +458,7 @@ namespace GarteRio.ViewModel
         /// 停止流量的处理函数
         /// </summary>
         /// <param name="o"></param>
-        private void DoStoptSumFlow(object? o)
+        private void DoStopSumFlow(object? o)
         {
             string com;
             byte address;
@@ -515,7 +515,7 @@ namespace GarteRio.ViewModel
             Instances.Remove(this.flowMeterModel);
             // 从logview 和 scriptview中释放
             LogView.removeFromLogParamList(this.flowMeterModel);
-            ScriptView.removeFroScriptParamList(this.flowMeterModel);
+            ScriptView.removeFromScriptParamList(this.flowMeterModel);
 
         }
 
