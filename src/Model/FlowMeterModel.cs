@@ -701,7 +701,7 @@ namespace GarteRio.Model
         public LogParamModel RecordModel { get; set; }
         /// <summary>
         /// The timer is stopped before the writer closes, so no new tick writes to a closed stream.
-        /// LogView.IsUnchecked resets the toggle in the view. Calling this while not recording only
+        /// LogView.UncheckIfNoneRecording resets the toggle in the view. Calling this while not recording only
         /// logs an error.
         /// </summary>
         public void StopRecording()
@@ -716,7 +716,7 @@ namespace GarteRio.Model
                 writer = null;
 
                 IsRecording = false;
-                LogView.IsUnchecked();
+                LogView.UncheckIfNoneRecording();
             }
             else
             {

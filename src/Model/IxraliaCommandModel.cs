@@ -15,19 +15,19 @@ namespace GarteRio.Model
             get { return _CommandName; }
             // Each of the three source setters notifies for itself, then rebuilds Header. Setting
             // Header or Packet directly does not trigger a rebuild.
-            set { _CommandName = value; DoNotify("CommandName"); UpdateResult(); }
+            set { _CommandName = value; DoNotify("CommandName"); UpdateHeader(); }
         }
         private string _CommandAddr;
         public string CommandAddr
         {
             get { return _CommandAddr; }
-            set { _CommandAddr = value; DoNotify("CommandAddr"); UpdateResult(); }
+            set { _CommandAddr = value; DoNotify("CommandAddr"); UpdateHeader(); }
         }
         private int _Count;
         public int Count
         {
             get { return _Count; }
-            set { _Count = value; DoNotify("Count"); UpdateResult(); }
+            set { _Count = value; DoNotify("Count"); UpdateHeader(); }
         }
         private string _Header;
         public string Header
@@ -42,7 +42,7 @@ namespace GarteRio.Model
             set { _Packet = value; DoNotify("Packet"); }
         }
 
-        private void UpdateResult()
+        private void UpdateHeader()
         {
             Header = $"{CommandName} ({CommandAddr}, {Count})";
         }

@@ -25,13 +25,13 @@ namespace GarteRio.Model
             get { return address; }
             // Setting Address, ComNum or Baudrate rebuilds DeviceName first, then notifies for the
             // property itself.
-            set { address = value; UpdateResult(); DoNotify("Address"); }
+            set { address = value; UpdateDeviceName(); DoNotify("Address"); }
         }
         string comNum;
         public string ComNum
         {
             get { return comNum; }
-            set { comNum = value; UpdateResult(); DoNotify("ComNum"); }
+            set { comNum = value; UpdateDeviceName(); DoNotify("ComNum"); }
         }
         string deviceName;
         public string DeviceName
@@ -43,7 +43,7 @@ namespace GarteRio.Model
         public string Baudrate
         {
             get { return baudrate; }
-            set { baudrate = value; UpdateResult(); DoNotify("Baudrate"); }
+            set { baudrate = value; UpdateDeviceName(); DoNotify("Baudrate"); }
         }
         private string _ProtoType;
         public string ProtoType
@@ -55,7 +55,7 @@ namespace GarteRio.Model
         /// A part that is still null becomes empty text. With only ComNum set to "COM3", the name
         /// is "COM3--".
         /// </summary>
-        private void UpdateResult()
+        private void UpdateDeviceName()
         {
             DeviceName = comNum + "-" + baudrate + "-" + address;
         }

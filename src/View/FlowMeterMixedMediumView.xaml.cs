@@ -151,12 +151,12 @@ namespace GarteRio.View
                 }
             }
 
-            float count = mediumList.Sum(c => c.Percentage);
+            float sum = mediumList.Sum(c => c.Percentage);
             // The shares are sent in hundredths, so a float sum within half a hundredth of 100 passes.
-            if (Math.Abs(count - 100) > 0.005f)
+            if (Math.Abs(sum - 100) > 0.005f)
             {
                 result = LanguageManager.Instance["MB_CheckPercentage"];
-                MessageBox.Show($"{result} {count}%！");
+                MessageBox.Show($"{result} {sum}%！");
 
             }
             else

@@ -22,7 +22,7 @@ namespace GarteRio.View
         private System.Threading.Timer Timer;
 
 
-        private double[] doubleArr;
+        private double[] flowSamples;
         /// <summary>
         /// At one point per 1000 ms tick, 86400 points hold 24 hours of samples before the buffer
         /// starts shifting.
@@ -39,7 +39,7 @@ namespace GarteRio.View
 
         private int NextPointIndex = 0;
         private Signal signal;
-        private bool flag = true; //标志位作为off set的标志位
+        private bool isFirstTick = true; //标志位作为off set的标志位
         /// <summary>
         /// Builds the view model for one serial device, binds it, and starts a timer that samples
         /// StandardFlow into the fixed buffer once per tick.
@@ -51,8 +51,8 @@ namespace GarteRio.View
             this.DataContext = flowMeterViewModel;
             flowMeterModel = flowMeterViewModel.flowMeterModel;
 
-            doubleArr = new double[maxPoints];
-            signal = WpfPlot1.Plot.Add.Signal(doubleArr);
+            flowSamples = new double[maxPoints];
+            signal = WpfPlot1.Plot.Add.Signal(flowSamples);
             signal.LineWidth = 3;
             signal.Color = new ScottPlot.Color("#2b9433");
             signal.LegendText = LanguageManager.Instance["ValveObjectStandFlow"];
@@ -109,21 +109,21 @@ namespace GarteRio.View
         private void timerTask(object state)
         {
             // The X limits are set only on the first tick. Later ticks leave the range as it is.
-            if (flag)
+            if (isFirstTick)
             {
                 signal.Data.XOffset = 0;
-                signal.Data.Period = 1;
+                signal.Data.Period = baseTime;
                 double xMin = signal.Data.XOffset;
                 double xMax = signal.Data.XOffset + pointsInScreen;
                 WpfPlot1.Plot.Axes.SetLimitsX(xMin, xMax);
-                flag = false;
+                isFirstTick = false;
             }
             // Plot.Sync is the lock that rendering takes, so no render sees the buffer half updated.
             lock (WpfPlot1.Plot.Sync)
             {
                 if (NextPointIndex < maxPoints)
                 {
-                    doubleArr[NextPointIndex] = flowMeterModel.StandardFlow;
+                    flowSamples[NextPointIndex] = flowMeterModel.StandardFlow;
                     // Rendering stops at the last written index, so the unfilled zeros at the end of
                     // the buffer are not drawn.
                     signal.MaxRenderIndex = NextPointIndex;
@@ -133,8 +133,8 @@ namespace GarteRio.View
                 {
                     // Once the buffer is full, it shifts left by one. The oldest sample drops off and
                     // the newest is written at the end.
-                    Array.Copy(doubleArr, 1, doubleArr, 0, doubleArr.Length - 1);
-                    doubleArr[doubleArr.Length - 1] = flowMeterModel.StandardFlow;
+                    Array.Copy(flowSamples, 1, flowSamples, 0, flowSamples.Length - 1);
+                    flowSamples[flowSamples.Length - 1] = flowMeterModel.StandardFlow;
                     signal.Data.XOffset += baseTime;
                     NextPointIndex++;
                 }

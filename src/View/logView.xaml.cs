@@ -26,7 +26,7 @@ namespace GarteRio.View
         }
 
         /// <summary>
-        /// Kept so the static IsUnchecked can clear this view's "all" toggle.
+        /// Kept so the static UncheckIfNoneRecording can clear this view's "all" toggle.
         /// </summary>
         private static System.Windows.Controls.Primitives.ToggleButton logViewToggleButton;
         public LogView()
@@ -109,18 +109,18 @@ namespace GarteRio.View
         /// Unchecks the shared toggle once no listed device is recording, and also when the list is
         /// empty. Every entry needs a non-null SelectedDevice, and a LogView must already exist.
         /// </summary>
-        public static void IsUnchecked()
+        public static void UncheckIfNoneRecording()
         {
-            bool allRecording = false;
+            bool anyRecording = false;
             foreach (var item in LogParamlist)
             {
                 if (item.SelectedDevice.IsRecording)
                 {
-                    allRecording = true;
+                    anyRecording = true;
                     break;
                 }
             }
-            if(!allRecording)
+            if(!anyRecording)
             {
                 logViewToggleButton.Dispatcher.Invoke(() => logViewToggleButton.IsChecked = false);
             }     
