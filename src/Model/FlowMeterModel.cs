@@ -742,7 +742,7 @@ namespace GarteRio.Model
                     var fileInfo = new FileInfo(filename);
                     if (fileInfo.Length == 0)
                     {
-                        writer.WriteLine(LanguageManager.Instance[("RecordingTitle")]);
+                        writer.WriteLine(LanguageManager.Instance["RecordingTitle"]);
                     }
 
                     // System.Timers.Timer raises Elapsed on a thread-pool thread. RecordData
@@ -781,7 +781,7 @@ namespace GarteRio.Model
                 // RecordModel is assigned by LogParamModel.SelectedDevice. Clearing IsSelected
                 // unticks that entry in the list.
                 RecordModel.IsSelected = false;
-                var str = LanguageManager.Instance[("MB_RecordingFileWARN")];
+                var str = LanguageManager.Instance["MB_RecordingFileWARN"];
                 // This tick is on a thread-pool thread, so the warning box is marshalled to the UI
                 // dispatcher.
                 Application.Current?.Dispatcher.Invoke(() =>

@@ -169,9 +169,7 @@ namespace GarteRio.Model
             int hour = Convert.ToUInt16(Hour);
             int minute = Convert.ToUInt16(Minute);
             int second = (int)(Convert.ToSingle(Second)*1000);
-            var result = new TimeSpan(0, hour, minute, 0, second);
-
-            return result;
+            return new TimeSpan(0, hour, minute, 0, second);
         }
         public void doToggleCommand(object o)
         {
@@ -196,7 +194,7 @@ namespace GarteRio.Model
                         catch
                         {
                             IsSelected = false;
-                            var str = LanguageManager.Instance[("MB_CloseLogFile")];
+                            var str = LanguageManager.Instance["MB_CloseLogFile"];
                             MessageBox.Show(str, null, MessageBoxButton.OK, MessageBoxImage.None, MessageBoxResult.None);
                         }
                     }

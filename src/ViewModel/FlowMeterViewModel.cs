@@ -83,7 +83,7 @@ namespace GarteRio.ViewModel
 
         public CommandBase SetFlowCommand { get; set; }
 
-        // Liveechart 设置相关
+        // LiveCharts 设置相关
         public ChartValues<float> WorkingFlowValues { get; set; } = new ChartValues<float>();
         public ChartValues<float> TemperatureValues { get; set; } = new ChartValues<float>();
         public ChartValues<float> PressureValues { get; set; } = new ChartValues<float>();

@@ -193,8 +193,7 @@ namespace GarteRio.ViewModel
                 // A bad address, such as non-hex text or a value above FF, lands here with the
                 // same check-address message. Packets already assigned before the failure keep
                 // their new values.
-                string message = $"{LanguageManager.Instance["MB_CheckAddr"]}";
-                MessageBox.Show(message);
+                MessageBox.Show(LanguageManager.Instance["MB_CheckAddr"]);
             }
 
         }
@@ -205,8 +204,7 @@ namespace GarteRio.ViewModel
             // reported by the catch below.
             if (WriteRegSettingAddr == null || WriteRegSettingFuncCode == null || WriteRegSettingRegAddr == null || WriteRegSettingRegLen == null || WriteRegSettingBytesToWrite == null)
             {
-                string EmptyItem = $"{LanguageManager.Instance["MB_NotEmpty"]}";
-                MessageBox.Show(EmptyItem);
+                MessageBox.Show(LanguageManager.Instance["MB_NotEmpty"]);
                 return;
             }
 
